@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GroupCursorControllerInterface : MonoBehaviour
+{
+  void Start()
+  {
+    
+  }
+
+  void Update()
+  {
+    
+  }
+}
