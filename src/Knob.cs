@@ -118,6 +118,7 @@ public class Knob : MonoBehaviour
     float newRank = scaledRankingController.GetScaledRank(currentWorldPoint);
     Debug.Log($"New rank: {newRank}");
     newRank = Mathf.Max(Mathf.Min(newRank, maxRank), minRank);
+    rank = newRank;
     Vector3 newLoc = scaledRankingController.GetLocationFromRank(newRank);
     transform.position = new Vector3(transform.position.x, newLoc.y);
   }

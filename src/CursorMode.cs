@@ -1,0 +1,5 @@
+public enum CursorMode
+{
+  ballistic,
+  gantry
+}

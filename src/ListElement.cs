@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// A slot of a list.
+public class ListElement : MonoBehaviour
+{
+}

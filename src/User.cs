@@ -1,0 +1,4 @@
+// The participant who answered.
+public class User
+{
+}
