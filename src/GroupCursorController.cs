@@ -145,7 +145,7 @@ public class GroupCursorController : MonoBehaviour
             minFlips = proposedFlip;
           }
 
-          Debug.Log($"Proposed move: {currentList} -> {proposedList}, {currentFlips}, {proposedFlip}");
+          Debug.Log($"Proposed move: {string.Join(", ", currentList)} -> {string.Join(", ", proposedList)}, {currentFlips}, {proposedFlip}");
         }
       }
 
@@ -246,6 +246,7 @@ public class GroupCursorController : MonoBehaviour
 
     if (trajectoryQueue.trajectory.Count > 0 && trajectoryQueue.trajectory[0].dragging && !isDragging) 
     {
+      draggingObject = null;
       List<RaycastResult> results = new List<RaycastResult>();
       graphicRaycaster.Raycast(GetPointerEventData(true), results); 
       
