@@ -252,10 +252,8 @@ public class GroupCursorController : MonoBehaviour
       
       if (results.Count > 1)
       {
-        string toPrint = $"List of {results.Count} Hits: ";
         foreach (RaycastResult result in results) 
         {
-          toPrint += $"\n{result.gameObject.name}";
           if (result.gameObject.transform.parent.tag == "Tile")
           {
             draggingObject = result.gameObject.transform.parent.gameObject;

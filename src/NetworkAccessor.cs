@@ -77,7 +77,6 @@ public class NetworkAccessor : NetworkManager {
     Debug.Log($"OnServerConnect: Called on Server. {conn}");
 
     base.OnServerConnect(conn);
-    string userFromPlayerObjectString = conn.ToString();
     Debug.Log($"user connected: {conn}");
   }
 
