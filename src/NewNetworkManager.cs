@@ -346,13 +346,13 @@ public class NewNetworkManager : NetworkManager
     {
         Debug.Log($"Server Received Score from: {conn}\nMessage: {msg.confidence}, {DebugLogUtils.ListToItemizedString(msg.confidence)}");
 
-        ConfidenceResponse qR = new ConfidenceResponse(msg.round, msg.user, msg.confidence);
-        AddNewConfidenceMeasurement(qR);
+        ConfidenceResponse cR = new ConfidenceResponse(msg.round, msg.user, msg.confidence);
+        AddNewConfidenceMeasurement(cR);
     }
 
-    private void AddNewConfidenceMeasurement(ConfidenceResponse qR)
+    private void AddNewConfidenceMeasurement(ConfidenceResponse cR)
     {
-        gameState.AddConfidence(qR);
+        gameState.AddConfidence(cR);
     }
 
 
